@@ -114,8 +114,8 @@ namespace AutoMate.Plugins.Email.UI.Controls
 						return false;	
 					if (!Editor.Validate(txtWebDavServer, (!string.IsNullOrEmpty(txtWebDavServer.Text)), R.ErrorEmailMissingServer))
 						return false;
-					// Index 1 of the WebDAV auth list is anonymous, which needs no credentials.
-					if (cmbWebDavAuthTypes.SelectedIndex != 1) // For non-anonymous access 
+					// Index 1 of the WebDAV auth list is Default, the current user's, which needs no credentials.
+					if (cmbWebDavAuthTypes.SelectedIndex != 1) // For Standard authentication 
 					{// Validate Domain name, username and password
 						if (!Editor.Validate(txtWebDavDomainName, (!string.IsNullOrEmpty(txtWebDavDomainName.Text)), R.ErrorEmailMissingDomainName))
 							return false;
@@ -268,12 +268,12 @@ namespace AutoMate.Plugins.Email.UI.Controls
 
 		private void LoadImapAuthentication()
 		{
-			cmbAuthTypes.ItemsSource = Utilities.GetImapAuthentication();
+			cmbAuthTypes.ItemsSource = Plugins.Email.Binders.Email.Utilities.GetImapAuthentication();
 		}
 
 		private void LoadPop3Authentication()
 		{
-			cmbAuthTypes.ItemsSource = Utilities.GetPop3Authentication();
+			cmbAuthTypes.ItemsSource = Plugins.Email.Binders.Email.Utilities.GetPop3Authentication();
 		}
 
 		/// <summary>
@@ -372,17 +372,17 @@ namespace AutoMate.Plugins.Email.UI.Controls
 				}
 				if (Binder.EWSUseDefault)
 				{
-					serverConstruct.AuthenticationType = WebDavAuthentication.NTLM.ToString();
+					serverConstruct.AuthenticationType = WebDavAuthentication.Default.ToString();
 				}
 				else
 				{
-					serverConstruct.AuthenticationType = WebDavAuthentication.Basic.ToString();
+					serverConstruct.AuthenticationType = WebDavAuthentication.Standard.ToString();
 					serverConstruct.UserName = txtExchangeUsername.Text;
 					serverConstruct.Password = txtExchangePassword.Password;
 					serverConstruct.DomainName = txtExchangeDomainName.Text;
 				}
 
-				var proxyConstruct = new ProxyConstruct {Type = ProxyType.UseSystemSettings};
+				var proxyConstruct = new ProxyConstruct {Type = ProxyType.System};
 				serverConstruct.Proxy = proxyConstruct;
 
 				// Wait blocks the UI thread until discovery ends, so the wait cursor set above is

@@ -50,7 +50,7 @@ namespace AutoMate.Plugins.Email.UI.Controls
         {
             // A saved session needs only a session name. All connection fields are checked only
             // for a direct connection.
-            if (Binder.ConnectionType == ConnectionType.Saved)
+            if (Binder.ConnectionType == ConnectionType.Exchange)
             {
                 if (!Editor.Validate(this.cmbSession, !string.IsNullOrEmpty(this.cmbSession.Text), R.ErrorExchangeMissingSession))
                     return false;
@@ -176,7 +176,7 @@ namespace AutoMate.Plugins.Email.UI.Controls
 				if (split.Length == 4)
 				{
 					// An unrecognised scheme falls back to HTTP rather than throwing.
-					result.Protocol = StringUtilities.StringToEnum<HttpProtocol>(split[0], HttpProtocol.HTTP);
+					result.Protocol = StringUtilities.StringToEnum<HttpProtocol>(split[0], HttpProtocol.Http);
 					result.Server = split[1];
 					// The fourth part goes into EmailAddress, so for the usual EWS path it holds
 					// the file name, not a mailbox address.
@@ -220,24 +220,24 @@ namespace AutoMate.Plugins.Email.UI.Controls
 
                 if (!Binder.EWSUseDefault)
                 {
-                    // With explicit credentials the authentication type is None, and with default
-                    // credentials it is Domain. GetExchangeFolders uses the same mapping.
-                    serverConstruct.AuthenticationType = WebDavAuthentication.None.ToString();
+                    // With explicit credentials the authentication type is Standard, and with default
+                    // credentials it is Default. GetExchangeFolders uses the same mapping.
+                    serverConstruct.AuthenticationType = WebDavAuthentication.Standard.ToString();
                     serverConstruct.UserName = this.txtExchangeUsername.Text;
                     serverConstruct.Password = this.txtExchangePassword.Password;
                     serverConstruct.DomainName = this.txtExchangeDomainName.Text;
                 }
                 else
                 {
-                    serverConstruct.AuthenticationType = WebDavAuthentication.Domain.ToString();
+                    serverConstruct.AuthenticationType = WebDavAuthentication.Default.ToString();
                 }
 
 
                 //get proxy settings
                 ProxyConstruct proxyConstruct = new ProxyConstruct();
-                // Discovery always uses the Internet Explorer proxy here and ignores the proxy
+                // Discovery always uses the system proxy here and ignores the proxy
                 // fields on the Advanced panel, unlike GetExchangeFolders.
-                proxyConstruct.Type = ProxyType.InternetExplorer;
+                proxyConstruct.Type = ProxyType.System;
 
                 serverConstruct.Proxy = proxyConstruct;
 
@@ -300,7 +300,7 @@ namespace AutoMate.Plugins.Email.UI.Controls
 
                     ProxyConstruct proxyConstruct = new ProxyConstruct();
                     proxyConstruct.Type = (ProxyType)cmbProxyType.SelectedIndex;
-                    if (proxyConstruct.Type == ProxyType.Manual)
+                    if (proxyConstruct.Type >= ProxyType.Http)
                     {
                         proxyConstruct.Server = txtProxyServer.Text;
                         // Convert.ToInt32 throws on a non-numeric port, and the catch below shows
@@ -354,9 +354,9 @@ namespace AutoMate.Plugins.Email.UI.Controls
                         serverConstruct.DomainName = this.txtExchangeDomainName.Text;
 
                         if (Binder.EWSUseDefault)
-                            serverConstruct.AuthenticationType = WebDavAuthentication.Domain.ToString();
+                            serverConstruct.AuthenticationType = WebDavAuthentication.Default.ToString();
                         else
-                            serverConstruct.AuthenticationType = WebDavAuthentication.None.ToString();
+                            serverConstruct.AuthenticationType = WebDavAuthentication.Standard.ToString();
 
                         serverConstruct.Proxy = proxyConstruct;
 

@@ -188,25 +188,25 @@ namespace AutoMate.Plugins.Email.UI.Controls
         {
             if (ExchangeObjectType == ExchangeObjectType.Appointment)
             {
-                return Utilities.GetAppointmentNames(ShowFilter);
+                return Plugins.Email.Binders.Exchange.Utilities.GetAppointmentNames(ShowFilter);
             }
 
             if (ExchangeObjectType == ExchangeObjectType.Contact)
             {
-                return Utilities.GetContactNames(ShowFilter);
+                return Plugins.Email.Binders.Exchange.Utilities.GetContactNames(ShowFilter);
             }
 
             if (ExchangeObjectType == ExchangeObjectType.Task)
             {
-                return Utilities.GetTaskNames(ShowFilter);
+                return Plugins.Email.Binders.Exchange.Utilities.GetTaskNames(ShowFilter);
             }
 
            if (ExchangeObjectType == ExchangeObjectType.Email)
             {
-                return Utilities.GetEmailNames(ShowFilter);
+                return Plugins.Email.Binders.Exchange.Utilities.GetEmailNames(ShowFilter);
             }
 
-            return Utilities.GetAppointmentNames(ShowFilter);
+            return Plugins.Email.Binders.Exchange.Utilities.GetAppointmentNames(ShowFilter);
         }
 
         private void Edit_Click(object sender, RoutedEventArgs e)

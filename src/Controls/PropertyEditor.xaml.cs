@@ -24,7 +24,7 @@ namespace AutoMate.Plugins.Email.UI.Controls
         public PropertyEditor()
         {
             this.InitializeComponent();
-            cmbOperator.ItemsSource = Utilities.GetEnumNames();
+            cmbOperator.ItemsSource = Plugins.Email.Binders.Exchange.Utilities.GetEnumNames();
         }
 
         public Property Property

@@ -1,5 +1,4 @@
 using AutoMate.Plugins.Email.Activities.Email;
-using AutoMate.Plugins.Email.Activities.Email.Context;
 using AutoMate.Plugins.Email.Binders.Email;
 using AutoMate.Plugins.UI;
 using AutoMate.Plugins.UI.WPF;
@@ -7,7 +6,6 @@ using System.Windows;
 using AutoMate.Resources.Plugins.Email;
 using System.Windows.Controls;
 using AutoMate.Plugins.UI.WPF.Controls;
-using AutoMate.Plugins.UI.WPF.Valuebox;
 
 namespace AutoMate.Plugins.Email.UI.Activities.Email
 {

@@ -31,7 +31,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
             ActivityChanging += SendMessageEditor_ActivityChanging;
             ActivityValidating += SendMessageEditor_ActivityValidating;
 
-            cmbAuthTypes.ItemsSource = Utilities.GetSmtpAuthentication();
+            cmbAuthTypes.ItemsSource = Plugins.Email.Binders.Email.Utilities.GetSmtpAuthentication();
             cmbAuthTypes.SelectedIndex = 0;
 
             attachmentGrid.ParentPropertyPane = this;
@@ -75,7 +75,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
                 {
                     if (!Validate(txtWebDavServer, !string.IsNullOrEmpty(txtWebDavServer.Text), R.ErrorEmailMissingServer)) return;
 
-                    if (Binder.WebDavUseAuth && Binder.WebDavAuthentication != WebDavAuthentication.DefaultCredentials)
+                    if (Binder.WebDavUseAuth && Binder.WebDavAuthentication != WebDavAuthentication.Default)
                     {
                         if (!Validate(txtWebDavDomainName, !string.IsNullOrEmpty(txtWebDavDomainName.Text), R.ErrorEmailMissingDomainName)) return;
                         if (!Validate(txtWebDavUsername, !string.IsNullOrEmpty(txtWebDavUsername.Text), R.ErrorEmailMissingUsername)) return;
@@ -233,17 +233,17 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
 
                 if (Binder.Impersonate) serverConstruct.Impersonate = true;
 
-                if (Binder.EWSUseDefault) serverConstruct.AuthenticationType = WebDavAuthentication.DefaultCredentials.ToString();
+                if (Binder.EWSUseDefault) serverConstruct.AuthenticationType = WebDavAuthentication.Default.ToString();
                 else
                 {
-                    serverConstruct.AuthenticationType = WebDavAuthentication.Basic.ToString();
+                    serverConstruct.AuthenticationType = WebDavAuthentication.Standard.ToString();
                     serverConstruct.UserName = txtExchangeUsername.Text;
                     serverConstruct.Password = txtExchangePassword.Password;
                     serverConstruct.DomainName = txtExchangeDomainName.Text;
                 }
 
                 ProxyConstruct proxyConstruct = new ProxyConstruct();
-                proxyConstruct.Type = ProxyType.SystemProxyServerSettings;
+                proxyConstruct.Type = ProxyType.System;
                 serverConstruct.Proxy = proxyConstruct;
 
                 using (var workingTask = Task.Factory.StartNew(() => { Discover.AutoDiscoverEWSUrl(serverConstruct); }))
@@ -287,7 +287,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
 
                 if (serverParts.Length == 4)
                 {
-                    EWSUrlConstruct.Protocol = AutoMate.Utilities.v10.StringUtilities.StringToEnum(serverParts[0], HttpProtocol.http);
+                    EWSUrlConstruct.Protocol = AutoMate.Utilities.v10.StringUtilities.StringToEnum(serverParts[0], HttpProtocol.Http);
                     EWSUrlConstruct.Server = serverParts[1];
                     EWSUrlConstruct.EmailAddress = serverParts[3];
                 }                

@@ -84,49 +84,49 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
             {
                 Plugins.Email.Data.Property subj = new Data.Property();
                 subj.Name = "Subject";
-                subj.Value = Resources.Plugins.Email.R.EnterString;
+                subj.Value = R.EnterString;
                 Binder.ObjectProperties.Add(subj);
 
                 Plugins.Email.Data.Property startTime = new Data.Property();
                 startTime.Name = "StartTime";
-                startTime.Value = Resources.Plugins.Email.R.EnterDateTime;
+                startTime.Value = R.EnterDateTime;
                 Binder.ObjectProperties.Add(startTime);
 
                 Plugins.Email.Data.Property endTime = new Data.Property();
                 endTime.Name = "EndTime";
-                endTime.Value = Resources.Plugins.Email.R.EnterDateTime;
+                endTime.Value = R.EnterDateTime;
                 Binder.ObjectProperties.Add(endTime);
 
                 Plugins.Email.Data.Property body = new Data.Property();
                 body.Name = "Body";
-                body.Value = Resources.Plugins.Email.R.EnterString;
+                body.Value = R.EnterString;
                 Binder.ObjectProperties.Add(body);
 
                 Plugins.Email.Data.Property location = new Data.Property();
                 location.Name = "Location";
-                location.Value = Resources.Plugins.Email.R.EnterString;
+                location.Value = R.EnterString;
                 Binder.ObjectProperties.Add(location);
             }
             else if (Binder.ExchangeObjectType == SlimExchangeObjectType.Tasks)
             {
                 Plugins.Email.Data.Property subj = new Data.Property();
                 subj.Name = "Subject";
-                subj.Value = Resources.Plugins.Email.R.EnterString;
+                subj.Value = R.EnterString;
                 Binder.ObjectProperties.Add(subj);
 
                 Plugins.Email.Data.Property startDate = new Data.Property();
                 startDate.Name = "StartDate";
-                startDate.Value = Resources.Plugins.Email.R.EnterDateTime;
+                startDate.Value = R.EnterDateTime;
                 Binder.ObjectProperties.Add(startDate);
 
                 Plugins.Email.Data.Property dueDate = new Data.Property();
                 dueDate.Name = "DueDate";
-                dueDate.Value = Resources.Plugins.Email.R.EnterDateTime;
+                dueDate.Value = R.EnterDateTime;
                 Binder.ObjectProperties.Add(dueDate);
 
                 Plugins.Email.Data.Property body = new Data.Property();
                 body.Name = "Body";
-                body.Value = Resources.Plugins.Email.R.EnterString;
+                body.Value = R.EnterString;
                 Binder.ObjectProperties.Add(body);
                 
             }
@@ -134,57 +134,57 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
             {
                 Plugins.Email.Data.Property first = new Data.Property();
                 first.Name = "First";
-                first.Value = Resources.Plugins.Email.R.EnterString;
+                first.Value = R.EnterString;
                 Binder.ObjectProperties.Add(first);
 
                 Plugins.Email.Data.Property last = new Data.Property();
                 last.Name = "Last";
-                last.Value = Resources.Plugins.Email.R.EnterString;
+                last.Value = R.EnterString;
                 Binder.ObjectProperties.Add(last);
 
                 Plugins.Email.Data.Property company = new Data.Property();
                 company.Name = "Company";
-                company.Value = Resources.Plugins.Email.R.EnterString;
+                company.Value = R.EnterString;
                 Binder.ObjectProperties.Add(company);
 
                 Plugins.Email.Data.Property jobTitle = new Data.Property();
                 jobTitle.Name = "JobTitle";
-                jobTitle.Value = Resources.Plugins.Email.R.EnterString;
+                jobTitle.Value = R.EnterString;
                 Binder.ObjectProperties.Add(jobTitle);
 
                 Plugins.Email.Data.Property email = new Data.Property();
                 email.Name = "Email";
-                email.Value = Resources.Plugins.Email.R.EnterString;
+                email.Value = R.EnterString;
                 Binder.ObjectProperties.Add(email);
 
                 Plugins.Email.Data.Property businessPhone = new Data.Property();
                 businessPhone.Name = "BusinessPhone";
-                businessPhone.Value = Resources.Plugins.Email.R.EnterString;
+                businessPhone.Value = R.EnterString;
                 Binder.ObjectProperties.Add(businessPhone);
 
                 Plugins.Email.Data.Property street = new Data.Property();
                 street.Name = "Street";
-                street.Value = Resources.Plugins.Email.R.EnterString;
+                street.Value = R.EnterString;
                 Binder.ObjectProperties.Add(street);
 
                 Plugins.Email.Data.Property city = new Data.Property();
                 city.Name = "City";
-                city.Value = Resources.Plugins.Email.R.EnterString;
+                city.Value = R.EnterString;
                 Binder.ObjectProperties.Add(city);
 
                 Plugins.Email.Data.Property state = new Data.Property();
                 state.Name = "State";
-                state.Value = Resources.Plugins.Email.R.EnterString;
+                state.Value = R.EnterString;
                 Binder.ObjectProperties.Add(state);
 
                 Plugins.Email.Data.Property zip = new Data.Property();
                 zip.Name = "ZIPOrPostalCode";
-                zip.Value = Resources.Plugins.Email.R.EnterString;
+                zip.Value = R.EnterString;
                 Binder.ObjectProperties.Add(zip);
 
                 Plugins.Email.Data.Property country = new Data.Property();
                 country.Name = "CountryOrRegion";
-                country.Value = Resources.Plugins.Email.R.EnterString;
+                country.Value = R.EnterString;
                 Binder.ObjectProperties.Add(country);
 
             }
@@ -202,7 +202,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
 
             //bind the exchange object type
             ExchangeObjectType newExchObj = (ExchangeObjectType)cmbExchangeObjectType.SelectedIndex;
-            ExchangeObjectType set = StringUtilities.StringToEnum<ExchangeObjectType>(newExchObj.ToString(), ExchangeObjectType.Calendar);
+            ExchangeObjectType set = StringUtilities.StringToEnum<ExchangeObjectType>(newExchObj.ToString(), ExchangeObjectType.Appointment);
             objEditor.ExchangeObjectType = set;
 
             //then force the specific folder
@@ -212,15 +212,15 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
                 Binder.CurrentFolder.Equals("Tasks", StringComparison.InvariantCultureIgnoreCase) ||
                 Binder.CurrentFolder.Equals("Inbox", StringComparison.InvariantCultureIgnoreCase))
             {
-                if (set == ExchangeObjectType.Calendar)
+                if (set == ExchangeObjectType.Appointment)
                 {
                     Binder.CurrentFolder = "Calendar";
                 }
-                else if (set == ExchangeObjectType.Contacts)
+                else if (set == ExchangeObjectType.Contact)
                 {
                     Binder.CurrentFolder = "Contacts";
                 }
-                else if (set == ExchangeObjectType.Tasks)
+                else if (set == ExchangeObjectType.Task)
                 {
                     Binder.CurrentFolder = "Tasks";
                 }

@@ -155,20 +155,20 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
                     serverConstruct.Impersonate = true;
 
                 if (Binder.EWSUseDefault)
-                    serverConstruct.AuthenticationType = WebDavAuthentication.DefaultCredentials.ToString();
+                    serverConstruct.AuthenticationType = WebDavAuthentication.Default.ToString();
                 else
                 {
-                    serverConstruct.AuthenticationType = WebDavAuthentication.CustomCredentials.ToString();
+                    serverConstruct.AuthenticationType = WebDavAuthentication.Standard.ToString();
                     serverConstruct.UserName = this.txtExchangeUsername.Text;
                     serverConstruct.Password = this.txtExchangePassword.Password;
                     serverConstruct.DomainName = this.txtExchangeDomainName.Text;
                 }
 
                 ProxyConstruct proxyConstruct = new ProxyConstruct();
-                proxyConstruct.Type = ProxyType.AutoDetect;
+                proxyConstruct.Type = ProxyType.System;
                 serverConstruct.Proxy = proxyConstruct;
 
-                using (var task = Task.Factory.StartNew(() => Email.Exchange.Discover.AutoDiscoverEWSUrl(serverConstruct)))
+                using (var task = Task.Factory.StartNew(() => Discover.AutoDiscoverEWSUrl(serverConstruct)))
                 {
                     task.Wait();
                 }
@@ -206,7 +206,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
 
                 if (parts.Length == 4)
                 {
-                    retUrl.Protocol = StringUtilities.StringToEnum<HttpProtocol>(parts[0], HttpProtocol.https);
+                    retUrl.Protocol = StringUtilities.StringToEnum<HttpProtocol>(parts[0], HttpProtocol.Https);
                     retUrl.Server = parts[1];
                     retUrl.EmailAddress = parts[3];
                 }

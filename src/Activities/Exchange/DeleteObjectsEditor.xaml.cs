@@ -49,7 +49,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
 
             if (!serverControl.Validate()) return;
 
-            if (Binder.FilterType == FilterType.Query)
+            if (Binder.FilterType == FilterType.Advanced)
             {
                 if (!Validate(txtQuery, !string.IsNullOrEmpty(txtQuery.Text), R.ErrorEmailMissingQuery)) return;
             }
@@ -100,7 +100,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
             ExchangeObjectType newObjectType = (ExchangeObjectType)cmbExchangeObjectType.SelectedIndex;
 
             ExchangeObjectType exchangeObjectType = StringUtilities.StringToEnum<ExchangeObjectType>(
-                newObjectType.ToString(), ExchangeObjectType.Meeting);
+                newObjectType.ToString(), ExchangeObjectType.Appointment);
 
             objEditor.ExchangeObjectType = exchangeObjectType;
 
@@ -111,7 +111,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
                 Binder.CurrentFolder.Equals("Inbox", StringComparison.InvariantCultureIgnoreCase)
                 ))
             {
-                if (exchangeObjectType == ExchangeObjectType.Meeting)
+                if (exchangeObjectType == ExchangeObjectType.Appointment)
                 {
                     Binder.CurrentFolder = "Calendar";
                 }
