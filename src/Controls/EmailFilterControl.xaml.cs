@@ -16,8 +16,8 @@ namespace AutoMate.Plugins.Email.UI.Controls
 			DependencyProperty.Register("ShowBody", typeof(bool), typeof(EmailFilterControl), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.None));
 		
 		/// <summary>
-		/// Starts true, so the read-state filter is disabled until a host clears it, for example
-		/// after the server panel reports POP.
+		/// The read-state filter's IsEnabled. Starts true, so the filter is enabled until the server
+		/// panel reports POP, which keeps no read flag, by passing false.
 		/// </summary>
 		public static readonly DependencyProperty DisableHasBeenReadProperty =
 			DependencyProperty.Register("DisableHasBeenRead", typeof(bool), typeof(EmailFilterControl), new FrameworkPropertyMetadata(true, FrameworkPropertyMetadataOptions.None));

@@ -343,6 +343,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
 
         private void cmbSecurity_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            SetPort();
         }
     }
 }
