@@ -115,6 +115,7 @@ namespace AutoMate.Plugins.Email.Binders
         protected MailConnectionBinder()
         {
             Security = "None";
+            AuthTypes = "Auto";
             Timeout = "60";
         }
 

@@ -102,6 +102,7 @@ namespace AutoMate.Plugins.Email.Binders.Email
         public CreateSessionBinder()
         {
             Port = "25";
+            SmtpAuthTypes = "Auto";
         }
 
         public EmailProtocol ProtocolType { get => Get<EmailProtocol>(); set => Set(value); }

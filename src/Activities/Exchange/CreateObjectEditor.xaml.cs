@@ -190,11 +190,11 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
             }
         }
 
-        //reset the values
+        //reset the values when the user changes the type; restoring the saved type on load removes no item
         private void cmbExchangeObjectType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             
-            if (cmbExchangeObjectType.SelectedValue != null &&
+            if (e.RemovedItems.Count > 0 && cmbExchangeObjectType.SelectedValue != null &&
                 !cmbExchangeObjectType.SelectedValue.ToString().Equals(objEditor.ExchangeObjectType.ToString(), StringComparison.InvariantCultureIgnoreCase))
             {
                 Binder.ObjectProperties.Clear();

@@ -90,7 +90,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
         /// <param name="e">Event Arguments</param>
         private void cmbExchangeObjectType_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (cmbExchangeObjectType.SelectedValue != null &&
+            if (e.RemovedItems.Count > 0 && cmbExchangeObjectType.SelectedValue != null &&
                 !cmbExchangeObjectType.SelectedValue.ToString().Equals(objEditor.ExchangeObjectType.ToString(),
                 StringComparison.InvariantCultureIgnoreCase))
             {

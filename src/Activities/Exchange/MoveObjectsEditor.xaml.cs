@@ -73,7 +73,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
 
 		private void cmbExchangeObjectType_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			if (cmbExchangeObjectType.SelectedValue != null && !cmbExchangeObjectType.SelectedValue.ToString().Equals(objEditor.ExchangeObjectType.ToString(), StringComparison.InvariantCultureIgnoreCase))
+			if (e.RemovedItems.Count > 0 && cmbExchangeObjectType.SelectedValue != null && !cmbExchangeObjectType.SelectedValue.ToString().Equals(objEditor.ExchangeObjectType.ToString(), StringComparison.InvariantCultureIgnoreCase))
 			{
 				Binder.ObjectProperties.Clear();
 			}
