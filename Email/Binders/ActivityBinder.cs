@@ -79,12 +79,6 @@ namespace AutoMate.Plugins.Email.Binders
     /// <summary>The connection values every Exchange and e-mail server pane shares.</summary>
     public abstract class ConnectionBinder : ActivityBinder
     {
-        protected ConnectionBinder()
-        {
-            CurrentFolder = "Inbox";
-        }
-
-        public string EmailAddress { get => Get<string>(); set => Set(value); }
         /// <summary>The one password of the chosen protocol; the panes copy it from their password boxes.</summary>
         public string Password { get => Get<string>(); set => Set(value); }
         public string WebDavServer { get => Get<string>(); set => Set(value); }
@@ -100,8 +94,6 @@ namespace AutoMate.Plugins.Email.Binders
         /// <summary>Finds the EWS URL from the e-mail address when the activity runs.</summary>
         public bool AutoDiscover { get => Get<bool>(); set => Set(value); }
         public bool Impersonate { get => Get<bool>(); set => Set(value); }
-        public string CurrentFolder { get => Get<string>(); set => Set(value); }
-        public string Timeout { get => Get<string>(); set => Set(value); }
         public ProxyType ProxyType { get => Get<ProxyType>(); set => Set(value); }
         public string ProxyServer { get => Get<string>(); set => Set(value); }
         public string ProxyPort { get => Get<string>(); set => Set(value); }
@@ -116,7 +108,6 @@ namespace AutoMate.Plugins.Email.Binders
         {
             Security = "None";
             AuthTypes = "Auto";
-            Timeout = "60";
         }
 
         public string Server { get => Get<string>(); set => Set(value); }

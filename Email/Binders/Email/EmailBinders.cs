@@ -8,7 +8,13 @@ namespace AutoMate.Plugins.Email.Binders.Email
         public EmailServerBinder()
         {
             Port = "110";
+            CurrentFolder = "Inbox";
+            Timeout = "60";
         }
+
+        public string EmailAddress { get => Get<string>(); set => Set(value); }
+        public string CurrentFolder { get => Get<string>(); set => Set(value); }
+        public string Timeout { get => Get<string>(); set => Set(value); }
 
         public ConnectionType ConnectionType { get => Get<ConnectionType>(); set => Set(value); }
         public GetEmailProtocol ProtocolType { get => Get<GetEmailProtocol>(); set => Set(value); }
@@ -103,7 +109,13 @@ namespace AutoMate.Plugins.Email.Binders.Email
         {
             Port = "25";
             SmtpAuthTypes = "Auto";
+            CurrentFolder = "Inbox";
+            Timeout = "60";
         }
+
+        public string EmailAddress { get => Get<string>(); set => Set(value); }
+        public string CurrentFolder { get => Get<string>(); set => Set(value); }
+        public string Timeout { get => Get<string>(); set => Set(value); }
 
         public EmailProtocol ProtocolType { get => Get<EmailProtocol>(); set => Set(value); }
         public string SessionName { get => Get<string>(); set => Set(value); }

@@ -18,8 +18,13 @@ namespace AutoMate.Plugins.Email.Binders.Exchange
         {
             ProtocolType = ExchangeProtocol.EWS;
             ExchangeUrlProtocol = HttpProtocol.Https;
+            CurrentFolder = "Inbox";
             Timeout = "100";
         }
+
+        public string EmailAddress { get => Get<string>(); set => Set(value); }
+        public string CurrentFolder { get => Get<string>(); set => Set(value); }
+        public string Timeout { get => Get<string>(); set => Set(value); }
 
         public ConnectionType ConnectionType { get => Get<ConnectionType>(); set => Set(value); }
         public ExchangeProtocol ProtocolType { get => Get<ExchangeProtocol>(); set => Set(value); }
@@ -102,8 +107,13 @@ namespace AutoMate.Plugins.Email.Binders.Exchange
         {
             ProtocolType = ExchangeProtocol.EWS;
             ExchangeUrlProtocol = HttpProtocol.Https;
+            CurrentFolder = "Inbox";
             Timeout = "100";
         }
+
+        public string EmailAddress { get => Get<string>(); set => Set(value); }
+        public string CurrentFolder { get => Get<string>(); set => Set(value); }
+        public string Timeout { get => Get<string>(); set => Set(value); }
 
         public ExchangeProtocol ProtocolType { get => Get<ExchangeProtocol>(); set => Set(value); }
         public string SessionName { get => Get<string>(); set => Set(value); }
