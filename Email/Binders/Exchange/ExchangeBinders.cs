@@ -11,10 +11,10 @@ namespace AutoMate.Plugins.Email.Binders.Exchange
         ObservableCollection<Property> ObjectProperties { get; }
     }
 
-    /// <summary>The values of the shared ExchangeServerControl: a connection of its own, or a session.</summary>
-    public class ExchangeServerBinder : ConnectionBinder
+    /// <summary>The connection values of a mailbox on an Exchange server.</summary>
+    public abstract class ExchangeConnectionBinder : ConnectionBinder
     {
-        public ExchangeServerBinder()
+        protected ExchangeConnectionBinder()
         {
             ProtocolType = ExchangeProtocol.EWS;
             ExchangeUrlProtocol = HttpProtocol.Https;
@@ -22,12 +22,16 @@ namespace AutoMate.Plugins.Email.Binders.Exchange
             Timeout = "100";
         }
 
+        public ExchangeProtocol ProtocolType { get => Get<ExchangeProtocol>(); set => Set(value); }
         public string EmailAddress { get => Get<string>(); set => Set(value); }
         public string CurrentFolder { get => Get<string>(); set => Set(value); }
         public string Timeout { get => Get<string>(); set => Set(value); }
+    }
 
+    /// <summary>The values of the shared ExchangeServerControl: a connection of its own, or a session.</summary>
+    public class ExchangeServerBinder : ExchangeConnectionBinder
+    {
         public ConnectionType ConnectionType { get => Get<ConnectionType>(); set => Set(value); }
-        public ExchangeProtocol ProtocolType { get => Get<ExchangeProtocol>(); set => Set(value); }
         public string Session { get => Get<string>(); set => Set(value); }
         public bool IgnoreCertificate { get => Get<bool>(); set => Set(value); }
     }
@@ -101,21 +105,8 @@ namespace AutoMate.Plugins.Email.Binders.Exchange
         public string ObjectId { get => Get<string>(); set => Set(value); }
     }
 
-    public class CreateSessionBinder : ConnectionBinder
+    public class CreateSessionBinder : ExchangeConnectionBinder
     {
-        public CreateSessionBinder()
-        {
-            ProtocolType = ExchangeProtocol.EWS;
-            ExchangeUrlProtocol = HttpProtocol.Https;
-            CurrentFolder = "Inbox";
-            Timeout = "100";
-        }
-
-        public string EmailAddress { get => Get<string>(); set => Set(value); }
-        public string CurrentFolder { get => Get<string>(); set => Set(value); }
-        public string Timeout { get => Get<string>(); set => Set(value); }
-
-        public ExchangeProtocol ProtocolType { get => Get<ExchangeProtocol>(); set => Set(value); }
         public string SessionName { get => Get<string>(); set => Set(value); }
     }
 
