@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading.Tasks;
 using AutoMate.Plugins.Email.Actions;
 using AutoMate.Plugins.Email.Constructs;
 using AutoMate.Plugins.Email.Exchange;
@@ -65,6 +66,36 @@ public class ExchangeTests : IDisposable
         Discover.AutoDiscoverEWSUrl(construct);
 
         Assert.Null(construct.ExternalEWSUrl);
+    }
+
+    [Fact]
+    public void DiscoveryFollowsARedirectOnlyWhenAllowed()
+    {
+        int port = FreePort();
+        using var redirector = new HttpListener();
+        redirector.Prefixes.Add($"http://localhost:{port}/");
+        redirector.Start();
+        _ = Task.Run(async () =>
+        {
+            while (redirector.IsListening)
+            {
+                HttpListenerContext context = await redirector.GetContextAsync();
+                context.Response.Redirect($"http://localhost:{server.Port}/autodiscover/autodiscover.xml");
+                context.Response.StatusCode = 307;
+                context.Response.Close();
+            }
+        });
+        var refused = Construct();
+        refused.EmailAddress = $"jane@localhost:{port}";
+        var allowed = Construct();
+        allowed.EmailAddress = refused.EmailAddress;
+        allowed.AllowRedirection = true;
+
+        Discover.AutoDiscoverEWSUrl(refused);
+        Discover.AutoDiscoverEWSUrl(allowed);
+
+        Assert.Null(refused.ExternalEWSUrl);
+        Assert.Equal($"http://localhost:{server.Port}/EWS/Exchange.asmx", allowed.ExternalEWSUrl);
     }
 
     [Fact]
