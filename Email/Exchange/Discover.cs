@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
+using System.Xml;
 using System.Xml.Linq;
 using AutoMate.Plugins.Email.Constructs;
 
@@ -71,9 +72,20 @@ namespace AutoMate.Plugins.Email.Exchange
             return null;
         }
 
+        /// <summary>Fills the construct from an Autodiscover answer; false for anything else, such as a web page.</summary>
         private static bool ReadSettings(string answer, ExchangeServerConstruct construct)
         {
-            XElement[] protocols = XDocument.Parse(answer).Descendants().Where(e => e.Name.LocalName == "Protocol").ToArray();
+            XDocument document;
+            try
+            {
+                document = XDocument.Parse(answer);
+            }
+            catch (XmlException)
+            {
+                return false;
+            }
+
+            XElement[] protocols = document.Descendants().Where(e => e.Name.LocalName == "Protocol").ToArray();
             string external = Setting(protocols, "EXPR", "EwsUrl");
             string url = string.IsNullOrWhiteSpace(external) ? Setting(protocols, "EXCH", "EwsUrl") : external;
             if (string.IsNullOrWhiteSpace(url)) return false;
