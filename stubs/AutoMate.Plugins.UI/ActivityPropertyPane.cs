@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media;
 using AutoMate.Plugins.UI.WPF.Controls;
 
 namespace AutoMate.Plugins.UI.WPF
@@ -42,32 +41,15 @@ namespace AutoMate.Plugins.UI.WPF
         /// <summary>Shows the message on the control when the check failed; returns the check.</summary>
         public bool Validate(IValidatingControl control, bool validationPassed, string errorMessage)
         {
-            if (!validationPassed)
-            {
-                (control as FrameworkElement)?.BringIntoView();
-                control.FailValidation(errorMessage);
-            }
+            if (!validationPassed) control.FailValidation(errorMessage);
             return validationPassed;
         }
 
         /// <summary>Does what Validate does for a plain WPF control, through its ToolTip and Style.</summary>
         public bool ValidatePlain(Control control, bool validationPassed, string errorMessage)
         {
-            if (!validationPassed)
-            {
-                control.ToolTip = new ToolTip { Content = errorMessage, IsOpen = true };
-                control.Style = ErrorStyle(control.GetType());
-                control.BringIntoView();
-            }
+            if (!validationPassed) Failure.Show(control, errorMessage);
             return validationPassed;
-        }
-
-        internal static Style ErrorStyle(System.Type type)
-        {
-            var style = new Style(type);
-            style.Setters.Add(new Setter(Control.BorderBrushProperty, Brushes.Red));
-            style.Setters.Add(new Setter(Control.BorderThicknessProperty, new Thickness(2)));
-            return style;
         }
 
         /// <summary>

@@ -2,6 +2,7 @@
 // panes use, each able to show a validation message.
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
 using WpfTextBox = System.Windows.Controls.TextBox;
 using WpfPasswordBox = System.Windows.Controls.PasswordBox;
 
@@ -13,13 +14,17 @@ namespace AutoMate.Plugins.UI.WPF.Controls
         void FailValidation(string errorMessage);
     }
 
+    /// <summary>Shows a refused value: the message as the control's tool tip, and a red border.</summary>
     internal static class Failure
     {
         internal static void Show(Control control, string errorMessage)
         {
+            var style = new Style(control.GetType());
+            style.Setters.Add(new Setter(Control.BorderBrushProperty, Brushes.Red));
+            style.Setters.Add(new Setter(Control.BorderThicknessProperty, new Thickness(2)));
+            control.Style = style;
             control.ToolTip = new ToolTip { Content = errorMessage, IsOpen = true };
-            control.Style = ActivityPropertyPane.ErrorStyle(control.GetType());
-            control.Focus();
+            control.BringIntoView();
         }
     }
 
