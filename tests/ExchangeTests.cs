@@ -73,20 +73,20 @@ public class ExchangeTests : IDisposable
     {
         int port = FreePort();
         using var redirector = new HttpListener();
-        redirector.Prefixes.Add($"http://localhost:{port}/");
+        redirector.Prefixes.Add($"http://127.0.0.1:{port}/");
         redirector.Start();
         _ = Task.Run(async () =>
         {
             while (redirector.IsListening)
             {
                 HttpListenerContext context = await redirector.GetContextAsync();
-                context.Response.Redirect($"http://localhost:{server.Port}/autodiscover/autodiscover.xml");
+                context.Response.Redirect($"http://127.0.0.1:{server.Port}/autodiscover/autodiscover.xml");
                 context.Response.StatusCode = 307;
                 context.Response.Close();
             }
         });
         var refused = Construct();
-        refused.EmailAddress = $"jane@localhost:{port}";
+        refused.EmailAddress = $"jane@127.0.0.1:{port}";
         var allowed = Construct();
         allowed.EmailAddress = refused.EmailAddress;
         allowed.AllowRedirection = true;
@@ -95,7 +95,7 @@ public class ExchangeTests : IDisposable
         Discover.AutoDiscoverEWSUrl(allowed);
 
         Assert.Null(refused.ExternalEWSUrl);
-        Assert.Equal($"http://localhost:{server.Port}/EWS/Exchange.asmx", allowed.ExternalEWSUrl);
+        Assert.Equal($"http://127.0.0.1:{server.Port}/EWS/Exchange.asmx", allowed.ExternalEWSUrl);
     }
 
     [Fact]
