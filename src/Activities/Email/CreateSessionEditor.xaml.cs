@@ -343,7 +343,9 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
 
         private void cmbSecurity_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            SetPort();
+            // Restoring the saved security removes no item, so the saved port stays.
+            if (e.RemovedItems.Count > 0)
+                SetPort();
         }
     }
 }
