@@ -196,6 +196,14 @@ namespace AutoMate.Plugins.Email.UI.Controls
 			// Remove eventhandlers for combo boxes
 			cmbProtocolType.SelectionChanged -= cmbProtocolType_SelectionChanged;
 			cmbSecurity.SelectionChanged -= cmbSecurity_SelectionChanged;
+
+			// The protocol handler is off while the saved values arrive, so what it sets beside
+			// the values is set here from the saved protocol.
+			if (Binder.ProtocolType == GetEmailProtocol.Imap)
+				LoadImapAuthentication();
+			lblCurrentFolder.IsEnabled = Binder.ProtocolType != GetEmailProtocol.Pop3;
+			txtCurrentFolder.IsEnabled = Binder.ProtocolType != GetEmailProtocol.Pop3;
+			RaiseDisableMessageSeq(Binder.ProtocolType <= GetEmailProtocol.Imap);
 		}
 		/// <summary>
 		/// Only the box for the current protocol is written back, so edits in the other password
