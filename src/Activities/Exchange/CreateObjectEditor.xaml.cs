@@ -205,12 +205,12 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
             ExchangeObjectType set = StringUtilities.StringToEnum<ExchangeObjectType>(newExchObj.ToString(), ExchangeObjectType.Appointment);
             objEditor.ExchangeObjectType = set;
 
-            //then force the specific folder
-            if (cmbExchangeObjectType.SelectedValue != null ||
+            //then move the folder with the type, only while it is one of the type folders or Inbox
+            if (cmbExchangeObjectType.SelectedValue != null && (
                 Binder.CurrentFolder.Equals("Calendar", StringComparison.InvariantCultureIgnoreCase) ||
                 Binder.CurrentFolder.Equals("Contacts", StringComparison.InvariantCultureIgnoreCase) ||
                 Binder.CurrentFolder.Equals("Tasks", StringComparison.InvariantCultureIgnoreCase) ||
-                Binder.CurrentFolder.Equals("Inbox", StringComparison.InvariantCultureIgnoreCase))
+                Binder.CurrentFolder.Equals("Inbox", StringComparison.InvariantCultureIgnoreCase)))
             {
                 if (set == ExchangeObjectType.Appointment)
                 {

@@ -104,7 +104,8 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
 
             objEditor.ExchangeObjectType = exchangeObjectType;
 
-            if ((cmbExchangeObjectType.SelectedValue != null) || (
+            // The folder moves with the type only while it is one of the type folders or Inbox.
+            if ((cmbExchangeObjectType.SelectedValue != null) && (
                 Binder.CurrentFolder.Equals("Calendar", StringComparison.InvariantCultureIgnoreCase) ||
                 Binder.CurrentFolder.Equals("Contacts", StringComparison.InvariantCultureIgnoreCase) ||
                 Binder.CurrentFolder.Equals("Tasks", StringComparison.InvariantCultureIgnoreCase) ||

@@ -80,9 +80,10 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
 			var tmp = (ExchangeObjectType)cmbExchangeObjectType.SelectedIndex;
 			var type = StringUtilities.StringToEnum(tmp.ToString(), ExchangeObjectType.Appointment);
 			objEditor.ExchangeObjectType = type;
-			if (cmbExchangeObjectType.SelectedValue != null ||
+			// The folder moves with the type only while it is one of the type folders or Inbox.
+			if (cmbExchangeObjectType.SelectedValue != null && (
 			    Binder.CurrentFolder.Equals("Calendar", StringComparison.InvariantCultureIgnoreCase) || Binder.CurrentFolder.Equals("Contacts", StringComparison.InvariantCultureIgnoreCase) ||
-			    Binder.CurrentFolder.Equals("Tasks", StringComparison.InvariantCultureIgnoreCase) || Binder.CurrentFolder.Equals("Inbox", StringComparison.InvariantCultureIgnoreCase))
+			    Binder.CurrentFolder.Equals("Tasks", StringComparison.InvariantCultureIgnoreCase) || Binder.CurrentFolder.Equals("Inbox", StringComparison.InvariantCultureIgnoreCase)))
 			{
 				if (type == ExchangeObjectType.Appointment)
 				{
