@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 using AutoMate.Plugins;
 using AutoMate.Plugins.UI;
@@ -150,7 +151,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
                 foreach (NameValueData nameValue in headersDataGrid.NameValueList)
                 {
                     if (!string.IsNullOrWhiteSpace(nameValue.Name))
-                        headers.Add(string.Format("{0};{1}", nameValue.Name, nameValue.Value));
+                        headers.Add(string.Format("{0};{1}", nameValue.Name.Replace(";", @"\;"), (nameValue.Value ?? string.Empty).Replace(";", @"\;")));
                 }
 
                 Binder.CustomHeaders = string.Join(";", headers.ToArray());
@@ -188,14 +189,14 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
             {
                 headersDataGrid.Reset();
 
-                string[] headers = Binder.CustomHeaders.Split(new char[] { ';' });
+                string[] headers = Regex.Split(Binder.CustomHeaders, @"(?<!\\);");
 
                 for (int i = 0; i < headers.Length; i++)
                 {
                     NameValueData nameValue = new NameValueData();
-                    nameValue.Name = headers[i];
+                    nameValue.Name = headers[i].Replace(@"\;", ";");
                     i++;
-                    if (i != headers.Length) nameValue.Value = headers[i];
+                    if (i != headers.Length) nameValue.Value = headers[i].Replace(@"\;", ";");
 
                     headersDataGrid.NameValueList.Add(nameValue);
                 }
