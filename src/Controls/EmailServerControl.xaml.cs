@@ -393,12 +393,12 @@ namespace AutoMate.Plugins.Email.UI.Controls
 				var proxyConstruct = new ProxyConstruct {Type = ProxyType.System};
 				serverConstruct.Proxy = proxyConstruct;
 
-				// Wait blocks the UI thread until discovery ends, so the wait cursor set above is
-				// the only feedback. Errors from the task reach the catch as an
-				// AggregateException, so the message box shows the wrapper's message.
+				// GetResult blocks the UI thread until discovery ends, so the wait cursor set above is
+				// the only feedback. Errors from the task reach the catch as they were thrown, so the
+				// message box shows their own message.
 				using (var discoverTask = Task.Factory.StartNew(() => Discover.AutoDiscoverEWSUrl(serverConstruct)))
 				{
-					discoverTask.Wait();
+					discoverTask.GetAwaiter().GetResult();
 				}
 
 				// Discovery reports its result by filling ExternalEWSUrl on the construct passed

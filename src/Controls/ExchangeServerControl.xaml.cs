@@ -242,13 +242,12 @@ namespace AutoMate.Plugins.Email.UI.Controls
                 serverConstruct.Proxy = proxyConstruct;
 
 
-                // Discovery runs on a pool thread, but Wait blocks the UI thread until it
+                // Discovery runs on a pool thread, but GetResult blocks the UI thread until it
                 // finishes, so the wait cursor stays up and the window does not respond meanwhile.
-                // Any exception from discovery comes back wrapped in an AggregateException and is
-                // shown by the catch below.
+                // Any exception from discovery is rethrown as it was thrown and shown by the catch below.
                 using (Task task = Task.Factory.StartNew(() => Discover.AutoDiscoverEWSUrl(serverConstruct)))
                 {
-                    task.Wait();
+                    task.GetAwaiter().GetResult();
                 }
                 
                 

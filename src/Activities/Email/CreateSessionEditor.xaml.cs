@@ -195,12 +195,12 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
                 proxyConstruct.Type = ProxyType.System;
                 serverConstruct.Proxy = proxyConstruct;
 
-                // Wait blocks the UI thread until discovery finishes, which is why the wait cursor
-                // is set. A failure inside the task surfaces as an AggregateException, so the
-                // message shown below is the wrapper's message.
+                // GetResult blocks the UI thread until discovery finishes, which is why the wait cursor
+                // is set. A failure inside the task is rethrown as it was thrown, so the message
+                // shown below is its own.
                 using (System.Threading.Tasks.Task task = System.Threading.Tasks.Task.Factory.StartNew(() => Discover.AutoDiscoverEWSUrl(serverConstruct)))
                 {
-                    task.Wait();
+                    task.GetAwaiter().GetResult();
                 }
 
                 if (!String.IsNullOrWhiteSpace(serverConstruct.ExternalEWSUrl))

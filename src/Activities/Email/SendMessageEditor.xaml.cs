@@ -249,7 +249,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
 
                 using (var workingTask = Task.Factory.StartNew(() => { Discover.AutoDiscoverEWSUrl(serverConstruct); }))
                 {
-                    workingTask.Wait();
+                    workingTask.GetAwaiter().GetResult();
                 }
 
                 if (!string.IsNullOrWhiteSpace(serverConstruct.ExternalEWSUrl))

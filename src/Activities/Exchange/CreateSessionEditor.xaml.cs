@@ -170,7 +170,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
 
                 using (var task = Task.Factory.StartNew(() => Discover.AutoDiscoverEWSUrl(serverConstruct)))
                 {
-                    task.Wait();
+                    task.GetAwaiter().GetResult();
                 }
 
                 if (!string.IsNullOrWhiteSpace(serverConstruct.ExternalEWSUrl) &&
