@@ -14,9 +14,9 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         public ArchiveAllMessagesEditor()
         {
             InitializeComponent();
-            ActivityChanged += GetAllHeadersEditor_ActivityChanged;
-            ActivityChanging += GetAllHeadersEditor_ActivityChanging;
-            ActivityValidating += GetAllHeadersEditor_ActivityValidating;
+            ActivityChanged += ArchiveAllMessagesEditor_ActivityChanged;
+            ActivityChanging += ArchiveAllMessagesEditor_ActivityChanging;
+            ActivityValidating += ArchiveAllMessagesEditor_ActivityValidating;
 
             serverControl.DisableHasBeenRead += serverControl_DisableHasBeenRead;
         }
@@ -32,7 +32,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
             set { DataContext = value; }
         }
 
-        void GetAllHeadersEditor_ActivityValidating(object sender, ActivityValidateEventArgs args)
+        void ArchiveAllMessagesEditor_ActivityValidating(object sender, ActivityValidateEventArgs args)
         {
             args.IsValid = false;
             if (!serverControl.Validate()) return;
@@ -43,7 +43,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
             args.IsValid = true;
         }
 
-        void GetAllHeadersEditor_ActivityChanging(object sender, ActivityChangingEventArgs args)
+        void ArchiveAllMessagesEditor_ActivityChanging(object sender, ActivityChangingEventArgs args)
         {
             serverControl.Save();
 
@@ -51,7 +51,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         }
 
 
-        void GetAllHeadersEditor_ActivityChanged(object sender, ActivityChangedEventArgs args)
+        void ArchiveAllMessagesEditor_ActivityChanged(object sender, ActivityChangedEventArgs args)
         {
             Binder = args.Binder as ArchiveAllMessagesBinder;
 

@@ -27,9 +27,9 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
             cmbSmtpAuthTypes.ItemsSource = AutoMate.Plugins.Email.Binders.Email.Utilities.GetSmtpAuthentication();
             LoadPop3Authentication();
             
-            this.ActivityChanged += new ActivityChangedEventHandler(DeleteSingleObjectEditor_ActivityChanged);
-            this.ActivityChanging += new ActivityChangingEventHandler(DeleteSingleObjectEditor_ActivityChanging);
-            this.ActivityValidating += new ActivityValidateEventHandler(DeleteSingleObjectEditor_ActivityValidating);
+            this.ActivityChanged += new ActivityChangedEventHandler(CreateSessionEditor_ActivityChanged);
+            this.ActivityChanging += new ActivityChangingEventHandler(CreateSessionEditor_ActivityChanging);
+            this.ActivityValidating += new ActivityValidateEventHandler(CreateSessionEditor_ActivityValidating);
         }
 
                 
@@ -52,7 +52,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         /// The check stops at the first empty required field and leaves IsValid false. It is set
         /// true only after every check for the selected protocol and proxy passes.
         /// </summary>
-        private void DeleteSingleObjectEditor_ActivityValidating(object sender, ActivityValidateEventArgs args)
+        private void CreateSessionEditor_ActivityValidating(object sender, ActivityValidateEventArgs args)
         {
             args.IsValid = false;
             // The cast relies on the Protocol combo items (SMTP, POP3, IMAP, WebDAV, Exchange)
@@ -127,7 +127,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         /// binder before saving. Only the box for the current protocol is read, because all
         /// protocols share the single Binder.Password.
         /// </summary>
-        private void DeleteSingleObjectEditor_ActivityChanging(object sender, ActivityChangingEventArgs args)
+        private void CreateSessionEditor_ActivityChanging(object sender, ActivityChangingEventArgs args)
         {
             if (Binder.ProtocolType == EmailProtocol.SMTP) Binder.Password = txtSmtpPassword.Password;
             else if (Binder.ProtocolType == EmailProtocol.WebDav) Binder.Password = txtWebDavPassword.Password;
@@ -140,7 +140,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
             Binder.Save(args.Parameters, this);
         }
 
-        private void DeleteSingleObjectEditor_ActivityChanged(object sender, ActivityChangedEventArgs args)
+        private void CreateSessionEditor_ActivityChanged(object sender, ActivityChangedEventArgs args)
         {
             Binder = args.Binder as Plugins.Email.Binders.Email.CreateSessionBinder;
 

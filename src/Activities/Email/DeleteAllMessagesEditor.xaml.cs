@@ -16,9 +16,9 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         public DeleteAllMessagesEditor()
         {
             InitializeComponent();
-            ActivityChanged += new ActivityChangedEventHandler(GetAllHeadersEditor_ActivityChanged);
-            ActivityChanging += new ActivityChangingEventHandler(GetAllHeadersEditor_ActivityChanging);
-            ActivityValidating += new ActivityValidateEventHandler(GetAllHeadersEditor_ActivityValidating);
+            ActivityChanged += new ActivityChangedEventHandler(DeleteAllMessagesEditor_ActivityChanged);
+            ActivityChanging += new ActivityChangingEventHandler(DeleteAllMessagesEditor_ActivityChanging);
+            ActivityValidating += new ActivityValidateEventHandler(DeleteAllMessagesEditor_ActivityValidating);
             serverControl.DisableHasBeenRead += new Controls.EmailServerControl.DisableHasBeenReadEventHandler(serverControl_DisableHasBeenRead);
 
         }
@@ -40,7 +40,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         /// <summary>
         /// Handles validation of the activity properties.
         /// </summary>
-        void GetAllHeadersEditor_ActivityValidating(object sender, ActivityValidateEventArgs args)
+        void DeleteAllMessagesEditor_ActivityValidating(object sender, ActivityValidateEventArgs args)
         {
             args.IsValid = false;
 
@@ -53,7 +53,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         /// <summary>
         /// Handles processing when configuration changes are to be saved to the binder.
         /// </summary>
-        void GetAllHeadersEditor_ActivityChanging(object sender, ActivityChangingEventArgs args)
+        void DeleteAllMessagesEditor_ActivityChanging(object sender, ActivityChangingEventArgs args)
         {
             serverControl.Save();
             Binder.Save(args.Parameters, this);
@@ -62,7 +62,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         /// <summary>
         /// Handles processing to load the configuration control
         /// </summary>
-        void GetAllHeadersEditor_ActivityChanged(object sender, ActivityChangedEventArgs args)
+        void DeleteAllMessagesEditor_ActivityChanged(object sender, ActivityChangedEventArgs args)
         {
             Binder = args.Binder as DeleteAllMessagesBinder;
             serverControl.Load();

@@ -16,9 +16,9 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         {
             InitializeComponent();
             
-            ActivityChanged += new ActivityChangedEventHandler(GetAllHeadersEditor_ActivityChanged);
-            ActivityChanging += new ActivityChangingEventHandler(GetAllHeadersEditor_ActivityChanging);
-            ActivityValidating += new ActivityValidateEventHandler(GetAllHeadersEditor_ActivityValidating);
+            ActivityChanged += new ActivityChangedEventHandler(DeleteSingleMessageEditor_ActivityChanged);
+            ActivityChanging += new ActivityChangingEventHandler(DeleteSingleMessageEditor_ActivityChanging);
+            ActivityValidating += new ActivityValidateEventHandler(DeleteSingleMessageEditor_ActivityValidating);
             serverControl.DisableMessageSeq += serverControl_DisableMessageSeq;
         }
 
@@ -38,7 +38,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
             set { DataContext = value; }
         }
 
-        private void GetAllHeadersEditor_ActivityValidating(object sender, ActivityValidateEventArgs args)
+        private void DeleteSingleMessageEditor_ActivityValidating(object sender, ActivityValidateEventArgs args)
         {
             args.IsValid = false;
 
@@ -57,14 +57,14 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
             args.IsValid = true;
         }
 
-        private void GetAllHeadersEditor_ActivityChanging(object sender, ActivityChangingEventArgs args)
+        private void DeleteSingleMessageEditor_ActivityChanging(object sender, ActivityChangingEventArgs args)
         {
             serverControl.Save();
             Binder.Save(args.Parameters,this);
 
         }
 
-        private void GetAllHeadersEditor_ActivityChanged(object sender, ActivityChangedEventArgs args)
+        private void DeleteSingleMessageEditor_ActivityChanged(object sender, ActivityChangedEventArgs args)
         {
             Binder = args.Binder as DeleteSingleMessageBinder;
             serverControl.Load();

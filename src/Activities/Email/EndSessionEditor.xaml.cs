@@ -15,9 +15,9 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         public EndSessionEditor()
         {
             InitializeComponent();
-            ActivityChanged += new ActivityChangedEventHandler(DeleteSingleObjectEditor_ActivityChanged);
-            ActivityChanging += new ActivityChangingEventHandler(DeleteSingleObjectEditor_ActivityChanging);
-            ActivityValidating += new ActivityValidateEventHandler(DeleteSingleObjectEditor_ActivityValidating);
+            ActivityChanged += new ActivityChangedEventHandler(EndSessionEditor_ActivityChanged);
+            ActivityChanging += new ActivityChangingEventHandler(EndSessionEditor_ActivityChanging);
+            ActivityValidating += new ActivityValidateEventHandler(EndSessionEditor_ActivityValidating);
         }
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         /// <summary>
         /// Handles validation of the activity properties.
         /// </summary>
-        void DeleteSingleObjectEditor_ActivityValidating(object sender, ActivityValidateEventArgs args)
+        void EndSessionEditor_ActivityValidating(object sender, ActivityValidateEventArgs args)
         {
             args.IsValid = false;
 
@@ -45,7 +45,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         /// <summary>
         /// Handles processing when configuration changes are to be saved to the binder.
         /// </summary>
-        void DeleteSingleObjectEditor_ActivityChanging(object sender, ActivityChangingEventArgs args)
+        void EndSessionEditor_ActivityChanging(object sender, ActivityChangingEventArgs args)
         {
             Binder.Save(args.Parameters, this);
         }
@@ -53,7 +53,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         /// <summary>
         /// Handles processing to load the configuration control
         /// </summary>
-        void DeleteSingleObjectEditor_ActivityChanged(object sender, ActivityChangedEventArgs args)
+        void EndSessionEditor_ActivityChanged(object sender, ActivityChangedEventArgs args)
         {
             Binder = args.Binder as EndSessionBinder;
             expServer.IsExpanded = true;

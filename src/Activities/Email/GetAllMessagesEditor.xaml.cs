@@ -18,9 +18,9 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         public GetAllMessagesEditor()
         {
             InitializeComponent();
-            ActivityChanged += new ActivityChangedEventHandler(GetAllHeadersEditor_ActivityChanged);
-            ActivityChanging += new ActivityChangingEventHandler(GetAllHeadersEditor_ActivityChanging);
-            ActivityValidating += new ActivityValidateEventHandler(GetAllHeadersEditor_ActivityValidating);
+            ActivityChanged += new ActivityChangedEventHandler(GetAllMessagesEditor_ActivityChanged);
+            ActivityChanging += new ActivityChangingEventHandler(GetAllMessagesEditor_ActivityChanging);
+            ActivityValidating += new ActivityValidateEventHandler(GetAllMessagesEditor_ActivityValidating);
             serverControl.DisableHasBeenRead += new Controls.EmailServerControl.DisableHasBeenReadEventHandler(serverControl_DisableHasBeenRead);
         }
 
@@ -41,7 +41,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         /// <summary>
         /// Handles validation of the activity properties.
         /// </summary>
-        void GetAllHeadersEditor_ActivityValidating(object sender, ActivityValidateEventArgs args)
+        void GetAllMessagesEditor_ActivityValidating(object sender, ActivityValidateEventArgs args)
         {
             args.IsValid = false;
 
@@ -64,7 +64,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         /// <summary>
         /// Handles processing when configuration changes are to be saved to the binder.
         /// </summary>
-        void GetAllHeadersEditor_ActivityChanging(object sender, ActivityChangingEventArgs args)
+        void GetAllMessagesEditor_ActivityChanging(object sender, ActivityChangingEventArgs args)
         {
             serverControl.Save();
             Binder.Save(args.Parameters, this);
@@ -73,7 +73,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         /// <summary>
         /// Handles processing to load the configuration control
         /// </summary>
-        void GetAllHeadersEditor_ActivityChanged(object sender, ActivityChangedEventArgs args)
+        void GetAllMessagesEditor_ActivityChanged(object sender, ActivityChangedEventArgs args)
         {
             Binder = args.Binder as GetAllMessagesBinder;
             serverControl.Load();

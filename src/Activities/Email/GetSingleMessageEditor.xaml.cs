@@ -16,9 +16,9 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         public GetSingleMessageEditor()
         {
             InitializeComponent();
-            ActivityChanged += new ActivityChangedEventHandler(GetAllHeadersEditor_ActivityChanged);
-            ActivityChanging += new ActivityChangingEventHandler(GetAllHeadersEditor_ActivityChanging);
-            ActivityValidating += new ActivityValidateEventHandler(GetAllHeadersEditor_ActivityValidating);
+            ActivityChanged += new ActivityChangedEventHandler(GetSingleMessageEditor_ActivityChanged);
+            ActivityChanging += new ActivityChangingEventHandler(GetSingleMessageEditor_ActivityChanging);
+            ActivityValidating += new ActivityValidateEventHandler(GetSingleMessageEditor_ActivityValidating);
             serverControl.DisableMessageSeq += new Controls.EmailServerControl.DisableMessageSeqEventHandler(serverControl_DisableMessageSeq);
         }
 
@@ -45,7 +45,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         /// <summary>
         /// Handles validation of the activity properties.
         /// </summary>
-        void GetAllHeadersEditor_ActivityValidating(object sender, ActivityValidateEventArgs args)
+        void GetSingleMessageEditor_ActivityValidating(object sender, ActivityValidateEventArgs args)
         {
             args.IsValid = false;
 
@@ -80,7 +80,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         /// <summary>
         /// Handles processing when configuration changes are to be saved to the binder.
         /// </summary>
-        void GetAllHeadersEditor_ActivityChanging(object sender, ActivityChangingEventArgs args)
+        void GetSingleMessageEditor_ActivityChanging(object sender, ActivityChangingEventArgs args)
         {
             serverControl.Save();
             Binder.Save(args.Parameters, this);
@@ -89,7 +89,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Email
         /// <summary>
         /// Handles processing to load the configuration control
         /// </summary>
-        void GetAllHeadersEditor_ActivityChanged(object sender, ActivityChangedEventArgs args)
+        void GetSingleMessageEditor_ActivityChanged(object sender, ActivityChangedEventArgs args)
         {
             Binder = args.Binder as GetSingleMessageBinder;
             serverControl.Load();

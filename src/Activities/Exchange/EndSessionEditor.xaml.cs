@@ -14,9 +14,9 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
         {
             InitializeComponent();
 
-            ActivityChanged += DeleteSingleObjectEditor_ActivityChanged;
-            ActivityChanging += DeleteSingleObjectEditor_ActivityChanging;
-            ActivityValidating += DeleteSingleObjectEditor_ActivityValidating;
+            ActivityChanged += EndSessionEditor_ActivityChanged;
+            ActivityChanging += EndSessionEditor_ActivityChanging;
+            ActivityValidating += EndSessionEditor_ActivityValidating;
         }
 
         public EndSessionBinder Binder
@@ -25,7 +25,7 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
             set { DataContext = value; }
         }
 
-        private void DeleteSingleObjectEditor_ActivityValidating(object sender, ActivityValidateEventArgs args)
+        private void EndSessionEditor_ActivityValidating(object sender, ActivityValidateEventArgs args)
         {
             // Start as invalid, so an early return from the session check leaves the step
             // rejected.
@@ -36,14 +36,14 @@ namespace AutoMate.Plugins.Email.UI.Activities.Exchange
             args.IsValid = true;
         }
 
-        private void DeleteSingleObjectEditor_ActivityChanging(object sender, ActivityChangingEventArgs args)
+        private void EndSessionEditor_ActivityChanging(object sender, ActivityChangingEventArgs args)
         {
             // Writes the panel's current values into the activity parameters before the activity
             // changes.
             Binder.Save(args.Parameters, this);
         }
 
-        private void DeleteSingleObjectEditor_ActivityChanged(object sender, ActivityChangedEventArgs args)
+        private void EndSessionEditor_ActivityChanged(object sender, ActivityChangedEventArgs args)
         {
             // The cast yields null when the host supplies another binder type, and then Save in
             // ActivityChanging would throw.
